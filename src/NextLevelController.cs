@@ -1,0 +1,28 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class NextLevelController : MonoBehaviour
+{
+    public int numk;
+    public GameObject player;
+
+    void Start()
+    {
+    }
+    void Update()
+    {
+    }
+    /// <summary>
+    /// Any collision runs the check. Scene 0 loads once the player holds at least numk keys.
+    /// </summary>
+    void OnCollisionEnter(Collision collision)
+    {
+        Debug.Log(collision.collider.name);
+        int key = player.GetComponent<PlayerInputController>().getNumKey();
+        int result = numk - key;
+        if (result <= 0)
+        {
+            SceneManager.LoadScene(0);
+        }
+    }
+}
