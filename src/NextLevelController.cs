@@ -8,6 +8,7 @@ public class NextLevelController : MonoBehaviour
 
     void Start()
     {
+        player.GetComponent<PlayerInputController>().setKeyPorta(numk);
     }
     void Update()
     {
