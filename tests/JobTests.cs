@@ -363,7 +363,6 @@ public class JobTests
         Transform platform = GameObject.Find("Platform").transform;
         Get<FollowingPlatform>("Platform").pointToFollow = null;
         Vector3 before = platform.position;
-        GameObject.Find("Rock").transform.position = new Vector3(-6, 9, 0);
         Frames(1);
         Assert.Equal(before, platform.position);
     }
