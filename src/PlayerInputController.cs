@@ -371,6 +371,7 @@ public class PlayerInputController : MonoBehaviour
         if (actualStaminaValue <= 0)
         {
             stamina = 0;
+            healthBarElements[0].enabled = false;
         }
         else
         {
