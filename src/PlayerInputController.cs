@@ -25,7 +25,7 @@ public class PlayerInputController : MonoBehaviour
 
     private int key;
     private int keyporta;
-    private bool posRight;
+    private bool facingLeft;
 
     private float stamina = 7.0f;
     private float maxStamina = 7.0f;
@@ -53,7 +53,7 @@ public class PlayerInputController : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        posRight = false;
+        facingLeft = false;
         rb = gameObject.GetComponent<Rigidbody>();
         // Half the collider height, read once, sets the length of the ground ray.
         distToGround = gameObject.GetComponent<Collider>().bounds.extents.y;
@@ -92,22 +92,21 @@ public class PlayerInputController : MonoBehaviour
         {
             // With acceleration 10 and a 0.02 s fixed step, this is a force of 20 per step.
             rb.AddRelativeForce(-transform.right * acceleration * Time.fixedDeltaTime * 100);
-            // posRight is set when moving left. GFX turns 180 degrees only when the direction
-            // changes, so it never double-flips.
-            if (!posRight)
+            // GFX turns 180 degrees only when the direction changes, so it never double-flips.
+            if (!facingLeft)
             {
                 changeGFXDirection();
             }
-            posRight = true;
+            facingLeft = true;
         }
         if (Input.GetKey("d") || horizontal > 0)
         {
             rb.AddRelativeForce(transform.right * acceleration * Time.fixedDeltaTime * 100);
-            if (posRight)
+            if (facingLeft)
             {
                 changeGFXDirection();
             }
-            posRight = false;
+            facingLeft = false;
         }
     }
 
@@ -134,7 +133,7 @@ public class PlayerInputController : MonoBehaviour
                 }
                 else
                 {
-                    if (posRight)
+                    if (facingLeft)
                     {
                         ray = new Ray(transform.position, Vector3.left);
                         Debug.DrawRay(transform.position, Vector3.left, Color.red, maxInteractionDistance);
@@ -175,7 +174,7 @@ public class PlayerInputController : MonoBehaviour
                 }
                 else
                 {
-                    if (posRight)
+                    if (facingLeft)
                     {
                         ray = new Ray(transform.position, Vector3.left);
                         Debug.DrawRay(transform.position, Vector3.left, Color.red, maxInteractionDistance);
