@@ -276,7 +276,7 @@ public class PlayerInputController : MonoBehaviour
             decreaseStamina();
         } else
         {
-            icreaseStamina();
+            increaseStamina();
             if (Input.GetButton("Fire2"))
             {
                 Debug.Log("HAPPINESS SELECTED!");
@@ -337,7 +337,7 @@ public class PlayerInputController : MonoBehaviour
         GFX.Rotate(new Vector3(0, 180, 0));
     }
 
-    private void icreaseStamina()
+    private void increaseStamina()
     {
         // The whole part of stamina is the heart index. For example, going from 3.99 to 4.01 turns
         // hearts 3 and 4 on.
