@@ -9,7 +9,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job of shared/JOBS.md, then the rules they rest on. The scenes are the example's, and
+/// One test a job of the game, then the rules they rest on. The scenes are the example's, and
 /// the engine's calls go through Host.Frame, SendMessage, Input and Physics as the example makes them.
 /// </summary>
 public class JobTests
@@ -56,7 +56,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J1_MainMenu()
+    public void MainMenu()
     {
         bool quit = false;
         Action onQuit = () => quit = true;
@@ -72,7 +72,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J2_TitleOrCredits()
+    public void TitleOrCredits()
     {
         SceneManager.LoadScene(1);
         Frames(1);
@@ -82,7 +82,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_Walk()
+    public void Walk()
     {
         PlayerInputController player = Level();
         Rigidbody rb = player.GetComponent<Rigidbody>();
@@ -99,7 +99,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J4_Jump()
+    public void Jump()
     {
         PlayerInputController player = Level();
         Frames(1, "Jump");
@@ -107,7 +107,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J5_ChargeAndReleaseAnEmotion()
+    public void ChargeAndReleaseAnEmotion()
     {
         PlayerInputController player = Level();
         Frames(25, "Fire2");
@@ -120,7 +120,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J6_StaminaRecovery()
+    public void StaminaRecovery()
     {
         PlayerInputController player = Level();
         Frames(25, "Fire2");
@@ -131,7 +131,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_EmotionChoice()
+    public void EmotionChoice()
     {
         PlayerInputController player = Level();
         player.mask = 0;
@@ -142,7 +142,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_KeyPickup()
+    public void KeyPickup()
     {
         PlayerInputController player = Level();
         player.transform.position = GameObject.Find("Key").transform.position;
@@ -152,7 +152,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_Door()
+    public void Door()
     {
         PlayerInputController player = Level();
         Vector3 door = GameObject.Find("Door").transform.position;
@@ -171,7 +171,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_ExitToTheMenu()
+    public void ExitToTheMenu()
     {
         PlayerInputController player = Level();
         player.transform.position = GameObject.Find("Key").transform.position;
@@ -182,7 +182,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_AnElementReacts()
+    public void AnElementReacts()
     {
         Level();
         Element flower = Get<Element>("Flower");
@@ -200,7 +200,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J12_TheRockMoves()
+    public void TheRockMoves()
     {
         Level();
         GameObject rock = GameObject.Find("Rock");
@@ -222,7 +222,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J13_FollowingPlatform()
+    public void FollowingPlatform()
     {
         Level();
         Transform rock = GameObject.Find("Rock").transform;
